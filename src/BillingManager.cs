@@ -43,6 +43,8 @@ public class BillingManager : MonoBehaviour
         }
         isInitialized = false;
         isRestored = false;
+        UM_InAppPurchaseManager.Client.OnServiceConnected += OnBillingConnectFinishedAction;
+        UM_InAppPurchaseManager.Client.Connect();
     }
     /// <summary>
     /// Billing 초기화 Callback

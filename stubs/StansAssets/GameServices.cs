@@ -1,6 +1,6 @@
 // Stand-in for the Stans Assets game-service plugins (Ultimate Mobile sign-in and Google Play saved
 // games): there is no game service here. Connect signs in; snapshots are kept in memory by name.
-// Only a test's own call sets FailSaves. Written from the game's calls, not the plugins' code.
+// Only a test's own call sets FailSaves or empties Snapshots. Written from the game's calls, not the plugins' code.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -96,7 +96,8 @@ public class GooglePlaySavedGamesManager : SA.Common.Pattern.Singleton<GooglePla
     public static Action<GooglePlayResult> ActionAvailableGameSavesLoaded;
     public static Action<GP_SpanshotLoadResult> ActionGameSaveResult;
 
-    readonly Dictionary<string, GP_Snapshot> snapshots = new Dictionary<string, GP_Snapshot>();
+    /// <summary>The saved games on the service, by name.</summary>
+    public readonly Dictionary<string, GP_Snapshot> Snapshots = new Dictionary<string, GP_Snapshot>();
 
     /// <summary>Set only by a test: the service refuses to write snapshots.</summary>
     public bool FailSaves;
@@ -111,7 +112,7 @@ public class GooglePlaySavedGamesManager : SA.Common.Pattern.Singleton<GooglePla
     public void LoadAvailableSavedGames()
     {
         AvailableGameSaves.Clear();
-        foreach (GP_Snapshot snapshot in snapshots.Values)
+        foreach (GP_Snapshot snapshot in Snapshots.Values)
             AvailableGameSaves.Add(snapshot.meta);
         ActionAvailableGameSavesLoaded?.Invoke(new GooglePlayResult(true, "Loaded " + AvailableGameSaves.Count));
     }
@@ -134,12 +135,12 @@ public class GooglePlaySavedGamesManager : SA.Common.Pattern.Singleton<GooglePla
     public void LoadSpanshotByName(string name)
     {
         GP_Snapshot snapshot;
-        snapshots.TryGetValue(name, out snapshot);
+        Snapshots.TryGetValue(name, out snapshot);
         ActionGameSaveLoaded?.Invoke(new GP_SpanshotLoadResult(snapshot, snapshot == null ? "No snapshot " + name : "Loaded " + name));
     }
 
     internal void Store(GP_Snapshot snapshot)
     {
-        snapshots[snapshot.meta.Title] = snapshot;
+        Snapshots[snapshot.meta.Title] = snapshot;
     }
 }

@@ -20,14 +20,7 @@ namespace GoogleMobileAds.Api
     {
         public static readonly AdSize Banner = new AdSize(320, 50);
 
-        public AdSize(int width, int height)
-        {
-            Width = width;
-            Height = height;
-        }
-
-        public int Width { get; private set; }
-        public int Height { get; private set; }
+        public AdSize(int width, int height) { }
     }
 
     public class AdFailedToLoadEventArgs : EventArgs

@@ -113,28 +113,13 @@ namespace UnityEngine
 
     public struct Rect
     {
-        public float x, y, width, height;
-
-        public Rect(float x, float y, float width, float height)
-        {
-            this.x = x;
-            this.y = y;
-            this.width = width;
-            this.height = height;
-        }
+        public Rect(float x, float y, float width, float height) { }
     }
 
-    /// <summary>There is no renderer here: the texture keeps its size and no pixels.</summary>
+    /// <summary>There is no renderer here: the texture keeps no pixels.</summary>
     public class Texture2D : Object
     {
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain)
-        {
-            this.width = width;
-            this.height = height;
-        }
-
-        public int width { get; private set; }
-        public int height { get; private set; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) { }
 
         public void ReadPixels(Rect source, int destX, int destY) { }
 

@@ -56,9 +56,10 @@ namespace UnityEngine
 
             Behaviour[] running = GameObject.live.Where(go => go.activeInHierarchy)
                 .SelectMany(go => go.components.OfType<Behaviour>()).ToArray();
+            Func<Behaviour, bool> isRunning = b => b.enabled && b.gameObject.activeInHierarchy && !b.destroyed;
             foreach (Behaviour behaviour in running.Where(b => !b.started))
             {
-                if (behaviour.enabled && behaviour.gameObject.activeInHierarchy && !behaviour.destroyed)
+                if (isRunning(behaviour))
                 {
                     behaviour.started = true;
                     Call(behaviour, "Start", null);
@@ -66,7 +67,7 @@ namespace UnityEngine
             }
             foreach (Behaviour behaviour in running)
             {
-                if (behaviour.started && behaviour.enabled && behaviour.gameObject.activeInHierarchy && !behaviour.destroyed)
+                if (behaviour.started && isRunning(behaviour))
                     Call(behaviour, "Update", null);
             }
             foreach (Coroutine coroutine in coroutines.ToArray())
@@ -89,15 +90,9 @@ namespace UnityEngine
             return coroutine;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, string methodName)
-        {
-            coroutines.RemoveAll(c => c.owner == owner && (methodName == null || c.methodName == methodName));
-        }
-
         internal static void StopCoroutines(Behaviour owner, string methodName)
         {
-            if (owner is MonoBehaviour monoBehaviour)
-                StopCoroutines(monoBehaviour, methodName);
+            coroutines.RemoveAll(c => c.owner == owner && (methodName == null || c.methodName == methodName));
         }
 
         static void Advance(Coroutine coroutine)

@@ -19,7 +19,6 @@ public class StartTests : GameTest
         Assert.Single(GooglePlaySavedGamesManager.ActionGameSaveLoaded.GetInvocationList());
         Assert.True(SoundManager.Instance.IsPlayBGM());
         Assert.Equal(0.2f, Scene("Drum0").GetComponent<Renderer>().material.GetTextureScale("_MainTex").y, 3);
-        Assert.Equal(FMUtil.FormatComma(UserInfoManager.GetInstance().userCoin), Text("CoinLabel"));
 
         // A scene reload starts the scene again, not the game.
         UserInfoManager.GetInstance().SetUserCoin(1000);

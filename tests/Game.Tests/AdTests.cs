@@ -10,11 +10,6 @@ public class RewardedVideoTests : GameTest
     readonly List<AdsResult> results = new List<AdsResult>();
     bool closed;
 
-    static AdMobMediationManager Ads
-    {
-        get { return AdMobMediationManager.Instance; }
-    }
-
     void Show()
     {
         Ads.ShowRewardBasedVideo((result, message) => results.Add(result), () => closed = true);
@@ -73,11 +68,6 @@ public class RewardedVideoTests : GameTest
 
 public class InterstitialAndBannerTests : GameTest
 {
-    static AdMobMediationManager Ads
-    {
-        get { return AdMobMediationManager.Instance; }
-    }
-
     [Fact]
     public void InterstitialMutesSoundWhileShownAndRestoresItAfter()
     {

@@ -4,11 +4,6 @@ using Xunit;
 
 public class CloudSaveTests : GameTest
 {
-    static GameCloudSaveManager Cloud
-    {
-        get { return GameCloudSaveManager.Instance; }
-    }
-
     [Fact]
     public void SaveWritesTheUserDataAndOpensTheResultDialog()
     {
@@ -54,11 +49,6 @@ public class CloudSaveTests : GameTest
 
 public class CloudLoadTests : GameTest
 {
-    static GameCloudSaveManager Cloud
-    {
-        get { return GameCloudSaveManager.Instance; }
-    }
-
     [Fact]
     public void LoadReadsTheSnapshotAndItsDialogRestartsTheGame()
     {

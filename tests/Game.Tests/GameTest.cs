@@ -76,6 +76,16 @@ public abstract class GameTest : IDisposable
         get { return InGameManager.instance.dialogPopupManager; }
     }
 
+    protected static AdMobMediationManager Ads
+    {
+        get { return AdMobMediationManager.Instance; }
+    }
+
+    protected static GameCloudSaveManager Cloud
+    {
+        get { return GameCloudSaveManager.Instance; }
+    }
+
     protected bool Logged(string text)
     {
         return Log.Any(line => line.Contains(text));

@@ -226,11 +226,11 @@ public class BillingManager : MonoBehaviour
             case InAppPurchaseState.Purchased:
                 if (isRecoveryStart == false && isRecoveryStartNoAd)
                 {
-                    for (int i = 0; i < GameDataManager.GetInstance().shopDatase.Count; i++)
+                    foreach (ShopData shopData in GameDataManager.GetInstance().shopDatase.Values)
                     {
-                        if (GameDataManager.GetInstance().shopDatase[i].itemId == result.ProductIdentifier)
+                        if (shopData.itemId == result.ProductIdentifier)
                         {
-                            if (GameDataManager.GetInstance().shopDatase[i].type == ShopData.ChargeType._NoAd && UserInfoManager.GetInstance().isNoAdPurchased == false)
+                            if (shopData.type == ShopData.ChargeType._NoAd && UserInfoManager.GetInstance().isNoAdPurchased == false)
                             {
                                 isRestored = true;
                                 isRecoveryNoAdPurchased = true;
@@ -244,11 +244,11 @@ public class BillingManager : MonoBehaviour
             case InAppPurchaseState.Restored:
                 if (isRecoveryStart == false && isRecoveryStartNoAd)
                 {
-                    for (int i = 0; i < GameDataManager.GetInstance().shopDatase.Count; i++)
+                    foreach (ShopData shopData in GameDataManager.GetInstance().shopDatase.Values)
                     {
-                        if (GameDataManager.GetInstance().shopDatase[i].itemId == result.ProductIdentifier)
+                        if (shopData.itemId == result.ProductIdentifier)
                         {
-                            if (GameDataManager.GetInstance().shopDatase[i].type == ShopData.ChargeType._NoAd && UserInfoManager.GetInstance().isNoAdPurchased == false)
+                            if (shopData.type == ShopData.ChargeType._NoAd && UserInfoManager.GetInstance().isNoAdPurchased == false)
                             {
                                 isRestored = true;
                                 isRecoveryNoAdPurchased = true;
@@ -260,12 +260,12 @@ public class BillingManager : MonoBehaviour
                 }
                 else if (isRecoveryStart == true && isRecoveryStartNoAd == false)
                 {
-                    for (int i = 0; i < GameDataManager.GetInstance().shopDatase.Count; i++)
+                    foreach (ShopData shopData in GameDataManager.GetInstance().shopDatase.Values)
                     {
-                        if (GameDataManager.GetInstance().shopDatase[i].itemId == result.ProductIdentifier)
+                        if (shopData.itemId == result.ProductIdentifier)
                         {
                             isRestored = true;
-                            if (GameDataManager.GetInstance().shopDatase[i].type != ShopData.ChargeType._NoAd)
+                            if (shopData.type != ShopData.ChargeType._NoAd)
                             {
                                 restoreGoldSum += (int)GameDataManager.GetInstance().GetShopDataByItemID(result.ProductIdentifier).totalValue;
                                 ISN_Logger.Log("OnTransactionComplete: Cpmplete: " + GameDataManager.GetInstance().GetShopDataByItemID(result.ProductIdentifier).totalValue);

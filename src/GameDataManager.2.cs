@@ -308,12 +308,10 @@ public class GameDataManager
 
 	public ShopData GetShopDataByItemID(string itemId)
     {
-		for (int i = 0; i < shopDatase.Count; i++)
+		foreach (ShopData shopData in shopDatase.Values)
         {
-			// The dictionary is read by key 0 through Count-1, so the shop indexes must run from 0
-			// with no gaps, or the lookup throws.
-			if (shopDatase[i].itemId == itemId)
-				return shopDatase[i];
+			if (shopData.itemId == itemId)
+				return shopData;
         }
 
 		return null;

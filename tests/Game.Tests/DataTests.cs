@@ -29,6 +29,12 @@ public class GameDataTests : GameTest
     }
 
     [Fact]
+    public void ShopLookupNeedsNoIndexZero()
+    {
+        WithoutShopIndexZero(() => Assert.Equal(3, (int)Item("com.example.noad").index));
+    }
+
+    [Fact]
     public void ShopBonusIsTruncated()
     {
         ShopData shopData = Data.GetShopDataByItemID("com.example.coin99");

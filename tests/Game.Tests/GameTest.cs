@@ -71,6 +71,21 @@ public abstract class GameTest : IDisposable
         return GameDataManager.GetInstance().GetShopDataByItemID(itemId);
     }
 
+    /// <summary>Runs the action with the shop's index 0 missing, as shop data numbered from 1 has it.</summary>
+    protected static void WithoutShopIndexZero(Action action)
+    {
+        ShopData first = GameDataManager.GetInstance().shopDatase[0];
+        GameDataManager.GetInstance().shopDatase.Remove(0);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            GameDataManager.GetInstance().shopDatase.Add(0, first);
+        }
+    }
+
     protected static DialogManager Dialog
     {
         get { return InGameManager.instance.dialogPopupManager; }

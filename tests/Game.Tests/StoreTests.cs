@@ -54,6 +54,15 @@ public class RestoreTests : GameTest
     }
 
     [Fact]
+    public void RestoreFindsItsItemWhenShopIndexesStartAtOne()
+    {
+        IOSInAppPurchaseManager.Instance.OwnedProducts.Add("com.example.coin5000");
+        int coins = UserInfoManager.GetInstance().userCoin;
+        WithoutShopIndexZero(() => BillingManager.Instance.OnRestoringPurchases());
+        Assert.Equal(coins + 5750, UserInfoManager.GetInstance().userCoin);
+    }
+
+    [Fact]
     public void NothingOwnedEndsWithoutADialog()
     {
         Dialog.gameObject.SetActive(false);

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -9,10 +11,15 @@ public class SlotDrumTests : GameTest
         get { return InGameManager.instance.roulletteDrumController; }
     }
 
+    /// <summary>The face position a drum shows, in faces from face 0.</summary>
+    static float Shown(int drum)
+    {
+        return Scene("Drum" + drum).GetComponent<Renderer>().material.GetTextureOffset("_MainTex").y * InGameManager.instance.slotImageCount;
+    }
+
     static int[] Faces()
     {
-        return Enumerable.Range(0, 3).Select(i => Mathf.FloorToInt(Scene("Drum" + i).GetComponent<Renderer>().material
-            .GetTextureOffset("_MainTex").y * InGameManager.instance.slotImageCount + 0.5f)).ToArray();
+        return Enumerable.Range(0, 3).Select(i => Mathf.FloorToInt(Shown(i) + 0.5f)).ToArray();
     }
 
     [Fact]
@@ -28,6 +35,21 @@ public class SlotDrumTests : GameTest
 
         Engine.Step(3.6f);
         Assert.Equal(0.3543f, Scene("Wall").transform.position.y, 3);
+    }
+
+    [Fact]
+    public void SpinScrollsOnToItsFaceWithNoJumpAtTheStop()
+    {
+        WaitIdle();
+        Drum.StartRotation(2);
+        Engine.Step(0.2f);
+        List<float> shown = new List<float>();
+        for (int i = 0; i < 200; i++, Engine.Step(Engine.FrameTime))
+            shown.Add(Shown(0));
+        int faces = InGameManager.instance.slotImageCount;
+        Assert.All(shown.Zip(shown.Skip(1), (before, after) => Math.Abs(after - before) % faces),
+            step => Assert.True(Math.Min(step, faces - step) < 0.31f, "jump of " + step + " faces"));
+        Assert.Equal(2f, shown.Last(), 3);
     }
 
     [Fact]

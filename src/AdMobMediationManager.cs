@@ -130,6 +130,7 @@ public class AdMobMediationManager : MonoBehaviour
     }
     public IEnumerator StartShowAd()
     {
+        timer = 0;
         while (!_RewardBasedVideo.IsLoaded())
         {
             timer += Time.deltaTime;
@@ -175,6 +176,10 @@ public class AdMobMediationManager : MonoBehaviour
         }
         isLoadedInterstitial = false;
         isInterstitialLoading = true;
+        if (_Interstitial != null)
+        {
+            _Interstitial.Destroy();
+        }
         _Interstitial = null;        // 전면광고
         _Interstitial = new InterstitialAd(_strAdInterstitialUnitID);
         _Interstitial.OnAdLoaded += HandleInterstitialLoaded;

@@ -180,7 +180,7 @@ public class GameDataManager
 				shopData.bonus = (int)arrData["bonus"];
 				shopData.price = (int)arrData["price"];
 				shopData.localPrice = (string)arrData["localPrice"];
-				shopData.isShow = ((int)arrData["show"] == 1) ? true : false;
+				shopData.isShow = (int)arrData["show"] == 1;
 				shopData.itemId = (string)arrData["item_id"];
 
 				// A duplicate index throws here and ends the load, unlike ability rows, which are
@@ -263,8 +263,7 @@ public class GameDataManager
 		{
 			// This assumes the levels are numbered from 0 with no gaps. The max level is Count-1,
 			// so 11 rows give a max of 10.
-			AbilityValueData valueData = abilitysDatas[(int)abilityType][GetAbilityMaxLevel(abilityType)]; ;
-			return valueData.upgradeCoin;
+			return abilitysDatas[(int)abilityType][GetAbilityMaxLevel(abilityType)].upgradeCoin;
 		}
 
 		// The cost stored on level+1 is the price of upgrading from level to level+1.
@@ -292,8 +291,7 @@ public class GameDataManager
 		// Levels above the top are clamped to the top level's value.
 		if (level >= GetAbilityMaxLevel(abilityType))
 		{
-			AbilityValueData valueData = abilitysDatas[(int)abilityType][GetAbilityMaxLevel(abilityType)]; ;
-			return valueData.value;
+			return abilitysDatas[(int)abilityType][GetAbilityMaxLevel(abilityType)].value;
 		}
 
 		return abilitysDatas[(int)abilityType][level].value;

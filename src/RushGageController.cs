@@ -19,8 +19,8 @@ public class RushGageController : MonoBehaviour {
 	}
 	
 	public void SetGage(int nowCount, int maxCount) {
-		this.maxCount = (float)maxCount;
-		this.nowCount = (float)nowCount;
+		this.maxCount = maxCount;
+		this.nowCount = nowCount;
 
 		UIHelper.ResetForwardTweener(gageBar.gameObject, true, true);
 	}

@@ -111,8 +111,7 @@ public class AdMobMediationManager : MonoBehaviour
             return;
         }
 
-        AdRequest tmpRequest = new AdRequest.Builder().Build();
-        _RewardBasedVideo.LoadAd(tmpRequest, _strAdRewardedUnitID);
+        _RewardBasedVideo.LoadAd(CreateAdRequest(), _strAdRewardedUnitID);
         Debug.Log("REQUEST REWARDED!");
     }
 

@@ -34,11 +34,7 @@ public class ExtraSDKManager : MonoBehaviour
     public void Initialize()
     {
         if (init)
-#if UNITY_EDITOR
             return;
-#else
-			return;
-#endif
 		IgaworksUnityPluginAOS.InitPlugin();
 
 		IgaworksUnityPluginAOS.Common.startApplication();

@@ -267,8 +267,8 @@ public class BillingManager : MonoBehaviour
                             isRestored = true;
                             if (shopData.type != ShopData.ChargeType._NoAd)
                             {
-                                restoreGoldSum += (int)GameDataManager.GetInstance().GetShopDataByItemID(result.ProductIdentifier).totalValue;
-                                ISN_Logger.Log("OnTransactionComplete: Cpmplete: " + GameDataManager.GetInstance().GetShopDataByItemID(result.ProductIdentifier).totalValue);
+                                restoreGoldSum += (int)shopData.totalValue;
+                                ISN_Logger.Log("OnTransactionComplete: Cpmplete: " + shopData.totalValue);
                             }
                             break;
                         }
